@@ -1,0 +1,18 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
+using Microsoft.Xna.Framework.Media;
+
+namespace Lode_Runner
+{
+    public interface IScreen
+    {
+        void Update(GameTime gameTime);
+        void Draw(SpriteBatch spriteBatch);
+        void Active(params object[] data);
+    }
+}
