@@ -25,7 +25,7 @@ namespace LodeRunner.Tests
             TestGame.Run(game =>
             {
                 GameScreen screen = TestGame.Start(game, TestGame.Map("$", "", ".H", ".H..P", "#####"));
-                TestGame.Hold(screen, PlayerAction.Up, 30);
+                TestGame.Hold(screen, PlayerAction.Up, 15);
                 Assert.Equal(3 * 48, screen.hero.WorldRect.Y);
 
                 TestGame.Hold(screen, PlayerAction.Left, 36);
