@@ -330,7 +330,7 @@ namespace Lode_Runner
                 else if (!alignedY || !IsSolid(col, row + 1))
                 {
                     Step(ref who.WorldRect.Y, (who.WorldRect.Y / CELL + 1) * CELL, speed);
-                    who.ChangeAnimation("ClimbStairs");
+                    who.ChangeAnimation(onLadder || TypeAt(col, row + 1) == ElementsType.Ladder ? "ClimbStairs" : "Falling");
                 }
             }
             return who.WorldRect.Location != start;
