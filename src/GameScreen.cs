@@ -375,26 +375,28 @@ namespace Lode_Runner
 
         #region Золото
 
+        // Сундук в клетке, где стоит персонаж
+        private GameElement ChestAt(GameElement who)
+        {
+            return gold.Find(chest => chest.WorldRect.Contains(who.WorldRect.Center));
+        }
+
         private void TakeGold()
         {
-            for (int i = gold.Count - 1; i >= 0; i--)
-                if (gold[i].WorldRect.Contains(hero.WorldRect.Center))
+            GameElement chest = ChestAt(hero);
+            if (chest == null) return;
+            gold.Remove(chest);
+            score += GOLD_SCORE;
+            sounds.Play("Gold");
+            if (gold.Count + carried.Count > 0) return;
+            // Появляется лестница выхода
+            foreach (GameElement cell in cells)
+                if (cell.Type == ElementsType.WinLadder)
                 {
-                    gold.RemoveAt(i);
-                    score += GOLD_SCORE;
-                    sounds.Play("Gold");
-                    if (gold.Count + carried.Count == 0)
-                    {
-                        // Появляется лестница выхода
-                        foreach (GameElement cell in cells)
-                            if (cell.Type == ElementsType.WinLadder)
-                            {
-                                cell.Type = ElementsType.Ladder;
-                                cell.ChangeAnimation("Ladder");
-                            }
-                        sounds.Play("Exit");
-                    }
+                    cell.Type = ElementsType.Ladder;
+                    cell.ChangeAnimation("Ladder");
                 }
+            sounds.Play("Exit");
         }
 
         // Бандит бросает золото, если оно у него есть
@@ -415,12 +417,12 @@ namespace Lode_Runner
             if (carried.ContainsKey(gangster))
             {
                 if (gangster.WorldRect.X % CELL != 0 || gangster.WorldRect.Y % CELL != 0 || TypeAt(col, row) != ElementsType.Empty ||
-                    !IsSolid(col, row + 1) || gold.Exists(chest => chest.WorldRect.Contains(gangster.WorldRect.Center))) return;
+                    !IsSolid(col, row + 1) || ChestAt(gangster) != null) return;
                 DropGold(gangster, col, row);
                 gangster.ElapsedTime2 = 0;
                 return;
             }
-            GameElement found = gold.Find(chest => chest.WorldRect.Contains(gangster.WorldRect.Center));
+            GameElement found = ChestAt(gangster);
             if (found == null) return;
             gold.Remove(found);
             carried.Add(gangster, found);
