@@ -62,7 +62,7 @@ namespace LodeRunner.Tests
                 MouseTouchPanel.AddTouch(TouchLocationState.Pressed, right);
                 for (int i = 0; i < 12; i++)
                 {
-                    game.RunOneFrame();
+                    TestGame.Frames(game, 1);
                     MouseTouchPanel.AddTouch(TouchLocationState.Moved, right);
                 }
                 MouseTouchPanel.AddTouch(TouchLocationState.Released, right);
@@ -104,7 +104,7 @@ namespace LodeRunner.Tests
             MouseTouchPanel.AddTouch(TouchLocationState.Pressed, from);
             for (int i = 1; i <= 10; i++)
             {
-                game.RunOneFrame();
+                TestGame.Frames(game, 1);
                 MouseTouchPanel.AddTouch(TouchLocationState.Moved, from + by * i / 10);
             }
             MouseTouchPanel.AddTouch(TouchLocationState.Released, from + by);

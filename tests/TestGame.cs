@@ -77,16 +77,22 @@ namespace LodeRunner.Tests
             return Get<ScreenManager>(game, "screenManager");
         }
 
+        // Each frame is one update of 20 ms of game time: the real time that passed since the last
+        // frame (content loading, the test's own work, a busy machine) is cleared, not played.
         public static void Frames(Game1 game, int count)
         {
-            for (int i = 0; i < count; i++) game.RunOneFrame();
+            for (int i = 0; i < count; i++)
+            {
+                game.ResetElapsedTime();
+                game.RunOneFrame();
+            }
         }
 
         // A finger down for one frame, then up, as the touch stand-in sends a mouse click.
         public static void Tap(Game1 game, Point position)
         {
             MouseTouchPanel.AddTouch(TouchLocationState.Pressed, position.ToVector2());
-            game.RunOneFrame();
+            Frames(game, 1);
             MouseTouchPanel.AddTouch(TouchLocationState.Released, position.ToVector2());
             Frames(game, 15);
         }
