@@ -235,7 +235,10 @@ namespace Lode_Runner
 
                 if (jTouchID == touches[i].Id)
                     if (touches[i].State == TouchLocationState.Released)
+                    {
                         jTouchID = -1;
+                        joystickState = 0;
+                    }
             }
             if (was_released) btnTouchID = -1;
             foreach (var touch in touches)
