@@ -190,7 +190,7 @@ namespace Lode_Runner
 
             int i;
 
-            if (enabled != 0)
+            if (enabled == 1)
             {
                 // Проверяем, не нажата ли мы
                 for (i = 0; i < gestures.Count; i++)
