@@ -90,7 +90,6 @@ namespace Lode_Runner
             l.JoystickPlacement = new Rectangle(screenRect.Width - BACK_BUTTON_WIDTH - 55, screenRect.Height / 2 + BACK_BUTTON_HEIGHT + 20, CHECK_HEIGHT, CHECK_WIDTH);
             this.resetInfo = new Label(captionFont, captionFontSize, @"* When you get back, all game data will be droped!");
             this.resetInfo.Position(new Point(screenRect.Width/2, screenRect.Height - fontSize/2 - 15), PositionType.Centr);
-            this.labels.Add(l);
         }
 
         public void Active(params object[] data)
