@@ -21,7 +21,12 @@ namespace Lode_Runner
 
         public static void AddTouch(TouchLocationState state, Vector2 position)
         {
-            addEvent.Invoke(null, new object[] { 0, state, position, false });
+            AddTouch(0, state, position);
+        }
+
+        public static void AddTouch(int id, TouchLocationState state, Vector2 position)
+        {
+            addEvent.Invoke(null, new object[] { id, state, position, false });
         }
 
         public override void Update(GameTime gameTime)

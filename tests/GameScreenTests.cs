@@ -17,13 +17,6 @@ namespace LodeRunner.Tests
             typeof(Game1).GetMethod("OnDeactivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, new object[] { game, EventArgs.Empty });
         }
 
-        // A finger other than the mouse's one, as a phone's second touch point.
-        private static void Touch(int id, TouchLocationState state, Vector2 position)
-        {
-            typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, null,
-                new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2), typeof(bool) }, null).Invoke(null, new object[] { id, state, position, false });
-        }
-
         private static void Choose(Game1 game, string button)
         {
             Assert.IsType<StopMenuScreen>(TestGame.Screens(game).CurrentScreen);
@@ -78,16 +71,16 @@ namespace LodeRunner.Tests
 
                 // The stick let go stops the hero, though a second finger stays on the screen.
                 int stopped = screen.hero.WorldRect.X;
-                Touch(1, TouchLocationState.Pressed, new Vector2(700, 300));
+                MouseTouchPanel.AddTouch(1, TouchLocationState.Pressed, new Vector2(700, 300));
                 MouseTouchPanel.AddTouch(TouchLocationState.Pressed, right);
                 TestGame.Frames(game, 3);
                 MouseTouchPanel.AddTouch(TouchLocationState.Released, right);
                 for (int i = 0; i < 12; i++)
                 {
                     TestGame.Frames(game, 1);
-                    Touch(1, TouchLocationState.Moved, new Vector2(700, 300));
+                    MouseTouchPanel.AddTouch(1, TouchLocationState.Moved, new Vector2(700, 300));
                 }
-                Touch(1, TouchLocationState.Released, new Vector2(700, 300));
+                MouseTouchPanel.AddTouch(1, TouchLocationState.Released, new Vector2(700, 300));
                 TestGame.Frames(game, 3);
                 Assert.InRange(screen.hero.WorldRect.X, stopped + 4, stopped + 30);
 
