@@ -57,8 +57,8 @@ namespace Lode_Runner
             this.about = new Label(font, fontSize, version + "\n\n" + author + '\n' + contact);
             this.about.Position(new Point(screenRect.Center.X, screenRect.Center.Y - TOP_BORDER/2), PositionType.Centr);
             this.label.Position(new Point(screenRect.Center.X - 76, 48), PositionType.Centr);
-            this.back.JoystickPlacement = new Rectangle(screenRect.Width - BACK_BUTTON_WIDTH, 11, BACK_BUTTON_WIDTH, BACK_BUTTON_HEIGHT);
-            this.buy.JoystickPlacement = new Rectangle(screenRect.Center.X - BUY_BUTTON_WIDTH/2, screenRect.Height - BUY_BUTTON_HEIGHT, BUY_BUTTON_WIDTH, BUY_BUTTON_HEIGHT);
+            this.back.Placement = new Rectangle(screenRect.Width - BACK_BUTTON_WIDTH, 11, BACK_BUTTON_WIDTH, BACK_BUTTON_HEIGHT);
+            this.buy.Placement = new Rectangle(screenRect.Center.X - BUY_BUTTON_WIDTH/2, screenRect.Height - BUY_BUTTON_HEIGHT, BUY_BUTTON_WIDTH, BUY_BUTTON_HEIGHT);
         }
 
         bool trial;
@@ -97,11 +97,11 @@ namespace Lode_Runner
             }
 
 
-            if (this.back.JoystickState == 1 || GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
+            if (this.back.State == 1 || GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
             {
                 this.screenManager.SetPreviousScreen();
             }
-            if (this.buy.JoystickState == 1)
+            if (this.buy.State == 1)
             {
                 Guide.ShowMarketplace(PlayerIndex.One);
             }

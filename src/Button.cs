@@ -63,7 +63,7 @@ namespace Lode_Runner
         int elapsedTime = 0;    // Сколько прошло времени
         Settings settings;
 
-        public Rectangle JoystickPlacement
+        public Rectangle Placement
         {
             get
             {
@@ -108,7 +108,7 @@ namespace Lode_Runner
             }
         }
         // Состояние кнопки (нажата или нет)
-        public int JoystickState 
+        public int State 
         {
             get
             {
@@ -133,7 +133,7 @@ namespace Lode_Runner
             this.pressAnimationName = pressAnimation;
             Textures = textures;
 
-            JoystickPlacement = screenRect;
+            Placement = screenRect;
 
             state = 0;
 

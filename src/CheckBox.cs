@@ -12,7 +12,7 @@ namespace Lode_Runner
     {
         private const int VIBRO_TIME = 10;
 
-        int joystickState = 0;
+        int state = 0;
 
         // Корректировка позиции для скроллинга
         public Point Offset { set; get; }
@@ -39,15 +39,15 @@ namespace Lode_Runner
             return GestureType.Tap;
         }
         // Прямоугольник
-        public Rectangle JoystickPlacement { get; set; }
+        public Rectangle Placement { get; set; }
         // Включен (кнопка работает) или выключен
         public int Enabled { get; set; }
         // Состояние кнопки (нажата или нет)
-        public int JoystickState
+        public int State
         {
             get
             {
-                return joystickState;
+                return state;
             }
         }
 
@@ -57,11 +57,11 @@ namespace Lode_Runner
             {
                 if (value)
                 {
-                    joystickState = 1;
+                    state = 1;
                 }
                 else
                 {
-                    joystickState = 0;
+                    state = 0;
                 }
             }
         }
@@ -75,7 +75,7 @@ namespace Lode_Runner
             CheckedAnimation = checkedAnimationName;
             Textures = textures;
             this.settings = settings;
-            joystickState = 0;
+            state = 0;
             CurrentFrame = Textures.GetFrameIndex(-1, FreeTextureName, FreeAnimation, ref ElapsedTime);
         }
 
@@ -91,7 +91,7 @@ namespace Lode_Runner
             ElapsedTime += gameTime.ElapsedGameTime.Milliseconds;
             Point jp = new Point();
             
-            Rectangle _newRect = new Rectangle(this.JoystickPlacement.X + Offset.X, this.JoystickPlacement.Y + Offset.Y, this.JoystickPlacement.Width, this.JoystickPlacement.Height);
+            Rectangle _newRect = new Rectangle(this.Placement.X + Offset.X, this.Placement.Y + Offset.Y, this.Placement.Width, this.Placement.Height);
 
             for (int i = 0; i < gestures.Count; i++)
             {
@@ -103,7 +103,7 @@ namespace Lode_Runner
                     {
                         gestures.RemoveAt(i);
                         i--;
-                        joystickState = joystickState ^ 1;
+                        state = state ^ 1;
                         this.ChangeAnimation();
 
                         if (settings.VibroOn)
@@ -120,7 +120,7 @@ namespace Lode_Runner
         // Отображение
         public void Draw(SpriteBatch spriteBatch, Rectangle screenRect, int alpha)
         {
-            Rectangle _newRect = new Rectangle(this.JoystickPlacement.X + Offset.X, this.JoystickPlacement.Y + Offset.Y, this.JoystickPlacement.Width, this.JoystickPlacement.Height);
+            Rectangle _newRect = new Rectangle(this.Placement.X + Offset.X, this.Placement.Y + Offset.Y, this.Placement.Width, this.Placement.Height);
             if (_newRect.Intersects(screenRect))
             {
                 Textures.Draw(spriteBatch, _newRect, CurrentTextureName, CurrentAnimation, CurrentFrame, alpha);
@@ -131,7 +131,7 @@ namespace Lode_Runner
         public void Reset()
         {
             int el = 0;
-            if (joystickState == 0)
+            if (state == 0)
             {
                 CurrentTextureName = FreeTextureName;
                 CurrentAnimation = FreeAnimation;

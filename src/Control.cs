@@ -23,7 +23,7 @@ namespace Lode_Runner
 
         GestureType Gestures();
 
-        Rectangle JoystickPlacement
+        Rectangle Placement
         {
             get;
             set;
@@ -34,7 +34,7 @@ namespace Lode_Runner
             get;
             set;
         }
-        int JoystickState
+        int State
         {
             get;
         }

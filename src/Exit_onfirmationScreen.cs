@@ -34,8 +34,8 @@ namespace Lode_Runner
 
             message.Position(new Point(screenRect.Center.X, screenRect.Center.Y - 50), PositionType.Centr);
 
-            buttons["No"].JoystickPlacement = new Rectangle(screenRect.Center.X - SPACE_BETWEEN_BUTTONS/2 - BUTTON_WIDTH, message.LabelRect.Bottom + SPACE_BETWEEN_BUTTONS_AND_LABNEL, BUTTON_WIDTH, BUTTON_HEIGHT);
-            buttons["Yes"].JoystickPlacement = new Rectangle(screenRect.Center.X + SPACE_BETWEEN_BUTTONS / 2, message.LabelRect.Bottom + SPACE_BETWEEN_BUTTONS_AND_LABNEL, BUTTON_WIDTH, BUTTON_HEIGHT);
+            buttons["No"].Placement = new Rectangle(screenRect.Center.X - SPACE_BETWEEN_BUTTONS/2 - BUTTON_WIDTH, message.LabelRect.Bottom + SPACE_BETWEEN_BUTTONS_AND_LABNEL, BUTTON_WIDTH, BUTTON_HEIGHT);
+            buttons["Yes"].Placement = new Rectangle(screenRect.Center.X + SPACE_BETWEEN_BUTTONS / 2, message.LabelRect.Bottom + SPACE_BETWEEN_BUTTONS_AND_LABNEL, BUTTON_WIDTH, BUTTON_HEIGHT);
             
         }
 
@@ -62,12 +62,12 @@ namespace Lode_Runner
             foreach (KeyValuePair<string,Control> item in buttons)
             {
                 item.Value.Update(gameTime, ref gestures);
-                if (item.Value.JoystickState == 1 && item.Key == "Yes")
+                if (item.Value.State == 1 && item.Key == "Yes")
                 {
                     screenManager.ExitGame = true;
                     return;
                 }
-                if (item.Value.JoystickState == 1 && item.Key == "No")
+                if (item.Value.State == 1 && item.Key == "No")
                 {
                     screenManager.SetPreviousScreen();
                 }

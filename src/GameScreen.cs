@@ -98,7 +98,7 @@ namespace Lode_Runner
             this.carried = new Dictionary<GameElement, GameElement>();
 
             joystick.ControlSize = JOYSTICK_SIZE;
-            joystick.JoystickPlacement = new Rectangle(20, screenHeight - JOYSTICK_SIZE - 20, JOYSTICK_SIZE, JOYSTICK_SIZE);
+            joystick.Placement = new Rectangle(20, screenHeight - JOYSTICK_SIZE - 20, JOYSTICK_SIZE, JOYSTICK_SIZE);
             joystick.ButtonAPlacement = new Rectangle(screenWidth - 2 * BUTTON_SIZE - 40, screenHeight - BUTTON_SIZE - 20, BUTTON_SIZE, BUTTON_SIZE);
             joystick.ButtonBPlacement = new Rectangle(screenWidth - BUTTON_SIZE - 20, screenHeight - BUTTON_SIZE - 20, BUTTON_SIZE, BUTTON_SIZE);
         }
@@ -192,7 +192,7 @@ namespace Lode_Runner
             offset.X = Math.Min(0, Math.Max(screenRect.Width - COLUMNS * CELL, offset.X));
             offset.Y = Math.Min(0, Math.Max(screenRect.Height - (ROWS + 1) * CELL, offset.Y));
 
-            PlayerAction action = directions[joystick.JoystickState];
+            PlayerAction action = directions[joystick.State];
             if ((joystick.ButtonsState & 0x01) != 0) action = PlayerAction.DigLeft;
             if ((joystick.ButtonsState & 0x02) != 0) action = PlayerAction.DigRight;
             Play(gameTime, action);

@@ -99,12 +99,12 @@ namespace Lode_Runner
                                 while (index < BufferTags.Length && BufferTags[index] != ';') index++;
                                 string[] s = BufferTags.Substring(temp, index - temp).Split('.');
                                 Control img = new Image(textures, s[0], s[1]);
-                                img.JoystickPlacement = new Rectangle(defaultLabelLeft, defaultLabelTop, defaultLabelWidth, defaultLabelHeight);
+                                img.Placement = new Rectangle(defaultLabelLeft, defaultLabelTop, defaultLabelWidth, defaultLabelHeight);
                                 elements.Add(img);
                                 CellWidth = defaultLabelLeft + defaultLabelWidth;
                                 defaultY = defaultLabelTop;
-                                if (helpBottom < defaultLabelTop + img.JoystickPlacement.Height)
-                                    helpBottom = defaultLabelTop + img.JoystickPlacement.Height;
+                                if (helpBottom < defaultLabelTop + img.Placement.Height)
+                                    helpBottom = defaultLabelTop + img.Placement.Height;
                             }
                             if (BufferTags.Contains("Label="))
                             {
@@ -113,12 +113,12 @@ namespace Lode_Runner
                                 while (index < BufferTags.Length && BufferTags[index] != ';') index++;
                                 string s = BufferTags.Substring(temp, index - temp);
                                 Control lbl = new Label(font, fontSize, s);
-                                lbl.JoystickPlacement = new Rectangle(defaultLabelLeft, defaultLabelTop, 0, 0);
+                                lbl.Placement = new Rectangle(defaultLabelLeft, defaultLabelTop, 0, 0);
                                 elements.Add(lbl);
-                                CellWidth = defaultLabelLeft + lbl.JoystickPlacement.Width;
-                                defaultY = defaultLabelTop + lbl.JoystickPlacement.Height - fontSize;
-                                if (helpBottom < defaultLabelTop + lbl.JoystickPlacement.Height)
-                                    helpBottom = defaultLabelTop + lbl.JoystickPlacement.Height;
+                                CellWidth = defaultLabelLeft + lbl.Placement.Width;
+                                defaultY = defaultLabelTop + lbl.Placement.Height - fontSize;
+                                if (helpBottom < defaultLabelTop + lbl.Placement.Height)
+                                    helpBottom = defaultLabelTop + lbl.Placement.Height;
                             }
                             BufferTags = "";
                         }
@@ -153,7 +153,7 @@ namespace Lode_Runner
             this.label = label;
             this.screenRect = screenRect;
             label.Position(new Point(screenRect.Center.X - 76, TOP_BORDER / 2), PositionType.Centr);
-            back.JoystickPlacement = new Rectangle(screenRect.Width - BACK_BUTTON_WIDTH, 11,
+            back.Placement = new Rectangle(screenRect.Width - BACK_BUTTON_WIDTH, 11,
                                                     BACK_BUTTON_WIDTH, BACK_BUTTON_HEIGHT);
             InitElements(rules);
         }
@@ -182,7 +182,7 @@ namespace Lode_Runner
                 offset.Y = screenRect.Height - helpBottom;
             }
             back.Update(gameTime, ref gestures);
-            if (back.JoystickState == 1 || GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
+            if (back.State == 1 || GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
             {
                 screenManager.SetPreviousScreen();
             }

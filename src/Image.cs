@@ -7,7 +7,7 @@ namespace Lode_Runner
 {
     public class Image : Control
     {
-        int joystickState = 0;
+        int state = 0;
 
         // Корректировка позиции для скроллинга
         public Point Offset { set; get; }
@@ -26,15 +26,15 @@ namespace Lode_Runner
             return GestureType.None;
         }
         // Прямоугольник
-        public Rectangle JoystickPlacement { get; set; }
+        public Rectangle Placement { get; set; }
         // Включен (кнопка работает) или выключен
         public int Enabled { get; set; }
         // Состояние кнопки (нажата или нет)
-        public int JoystickState
+        public int State
         {
             get
             {
-                return joystickState;
+                return state;
             }
         }
 
@@ -57,7 +57,7 @@ namespace Lode_Runner
         // Отображение
         public void Draw(SpriteBatch spriteBatch, Rectangle screenRect, int alpha)
         {
-            Rectangle _newRect = new Rectangle(this.JoystickPlacement.X + Offset.X, this.JoystickPlacement.Y + Offset.Y, this.JoystickPlacement.Width, this.JoystickPlacement.Height);
+            Rectangle _newRect = new Rectangle(this.Placement.X + Offset.X, this.Placement.Y + Offset.Y, this.Placement.Width, this.Placement.Height);
             if (_newRect.Intersects(screenRect) && Enabled != 2)
             {
                 Textures.Draw(spriteBatch, _newRect, TextureName, Animation, CurrentFrame, alpha); 

@@ -45,13 +45,13 @@ namespace Lode_Runner
         private int tmp_ang;
 
         private int joystickState;
-        public int JoystickState { get { return joystickState;} }
+        public int State { get { return joystickState;} }
 
         private int buttonsState;
         public int ButtonsState { get { return buttonsState; } }
 
         private Rectangle joystickPlacement;
-        public Rectangle JoystickPlacement
+        public Rectangle Placement
         {
             get { return joystickPlacement; }
             set { joystickPlacement = value; }
@@ -219,16 +219,16 @@ namespace Lode_Runner
                 }
 
                 if (touches[i].State == TouchLocationState.Pressed && jTouchID == -1)
-                    if (Math.Sqrt(Math.Pow(touches[i].Position.X - JoystickPlacement.Center.X, 2) +
-                                  Math.Pow(touches[i].Position.Y - JoystickPlacement.Center.Y, 2)
+                    if (Math.Sqrt(Math.Pow(touches[i].Position.X - Placement.Center.X, 2) +
+                                  Math.Pow(touches[i].Position.Y - Placement.Center.Y, 2)
                                  ) <= (ControlSize / 2))
                         jTouchID = touches[i].Id;
 
                 if (jTouchID == touches[i].Id)
                     if (touches[i].State == TouchLocationState.Pressed || touches[i].State == TouchLocationState.Moved)
                     {
-                        delta.X = touches[i].Position.X - JoystickPlacement.Center.X;
-                        delta.Y = touches[i].Position.Y - JoystickPlacement.Center.Y;
+                        delta.X = touches[i].Position.X - Placement.Center.X;
+                        delta.Y = touches[i].Position.Y - Placement.Center.Y;
                         stick_offset = CyrcleIntersect(ControlSize / 2, delta, ref tmp_ang);
                         joystickState = GetJoystickState(tmp_ang);
                     }
@@ -262,10 +262,10 @@ namespace Lode_Runner
 
         public void Draw(SpriteBatch spriteBatch, Rectangle screenRect, int alpha)
         {
-            if (JoystickPlacement.Intersects(screenRect))
+            if (Placement.Intersects(screenRect))
             {
-                Textures.Draw(spriteBatch, JoystickPlacement, BackTextureName, BackAnimationName, BackCurrentFrame, alpha);
-                Rectangle new_placement = JoystickPlacement;
+                Textures.Draw(spriteBatch, Placement, BackTextureName, BackAnimationName, BackCurrentFrame, alpha);
+                Rectangle new_placement = Placement;
                 new_placement.Offset(stick_offset);
                 Textures.Draw(spriteBatch, new_placement, FrontTextureName, FrontAnimationName, FrontCurrentFrame, alpha);
             }

@@ -185,7 +185,7 @@ namespace Lode_Runner
             return GestureType.None;
         }
         // Прямоугольник
-        public Rectangle JoystickPlacement
+        public Rectangle Placement
         {
             get
             {
@@ -199,7 +199,7 @@ namespace Lode_Runner
         // Включен (кнопка работает) или выключен
         public int Enabled { get; set; }
         // Состояние кнопки (нажата или нет)
-        public int JoystickState { get; private set; }
+        public int State { get; private set; }
         public void Update(GameTime gameTime, ref List<GestureSample> gestures)
         {
 

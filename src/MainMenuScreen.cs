@@ -52,7 +52,7 @@ namespace Lode_Runner
             int i = 0;
             foreach (string name in screenNames.Keys)
             {
-                buttons[name].JoystickPlacement = new Rectangle(screenRect.Center.X - BUTTON_WIDTH / 2,
+                buttons[name].Placement = new Rectangle(screenRect.Center.X - BUTTON_WIDTH / 2,
                                                     TOP_BORDER + unit * i + (unit - BUTTON_HEIGHT) / 2, BUTTON_WIDTH, BUTTON_HEIGHT);
                 i++;
             }
@@ -84,7 +84,7 @@ namespace Lode_Runner
             foreach (KeyValuePair<string, Control> pair in buttons)
             {
                 pair.Value.Update(gameTime, ref gestures);
-                if (pair.Value.JoystickState == 1)
+                if (pair.Value.State == 1)
                 {
                     screenManager.SetCurrentScreen(screenNames[pair.Key]);
                     return;

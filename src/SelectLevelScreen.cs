@@ -101,7 +101,7 @@ namespace Lode_Runner
                 buttonsSetBottom = deltaY * (settings.LevelsCount / colCount) + TOP_BORDER;
             }
             label.Position(new Point(screenRect.Center.X - 76, TOP_BORDER / 2), PositionType.Centr);
-            back.JoystickPlacement = new Rectangle(screenRect.Width - BACK_BUTTON_WIDTH, 11,
+            back.Placement = new Rectangle(screenRect.Width - BACK_BUTTON_WIDTH, 11,
                     BACK_BUTTON_WIDTH, BACK_BUTTON_HEIGHT);
         }
         public void Active(params object[] data)
@@ -141,7 +141,7 @@ namespace Lode_Runner
                 offset.Y = screenRect.Height - buttonsSetBottom;
             }
             back.Update(gameTime, ref gestures);
-            if (back.JoystickState == 1 || GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
+            if (back.State == 1 || GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
             {
                screenManager.SetPreviousScreen(); 
             }
@@ -150,7 +150,7 @@ namespace Lode_Runner
                 Buttons[i].Update(gameTime, ref gestures);
                 if (Buttons[i].Offset != offset)
                     Buttons[i].Offset = offset;
-                if (Buttons[i].JoystickState == 1 && i <= settings.LevelsUnlocked)
+                if (Buttons[i].State == 1 && i <= settings.LevelsUnlocked)
                 {
                     this.screenManager.SendData(i);
                     screenManager.SetCurrentScreen(gameScreenName);                  

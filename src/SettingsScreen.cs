@@ -66,28 +66,28 @@ namespace Lode_Runner
             this.label = label;
             this.screenRect = screenRect;
             this.label.Position(new Point(screenRect.Center.X - 76, 48), PositionType.Centr);
-            this.back.JoystickPlacement = new Rectangle(screenRect.Width - BACK_BUTTON_WIDTH, 11, BACK_BUTTON_WIDTH, BACK_BUTTON_HEIGHT);
+            this.back.Placement = new Rectangle(screenRect.Width - BACK_BUTTON_WIDTH, 11, BACK_BUTTON_WIDTH, BACK_BUTTON_HEIGHT);
             this.sound = sound;
-            this.sound.JoystickPlacement = new Rectangle(40, screenRect.Height / 2 - BACK_BUTTON_HEIGHT, CHECK_HEIGHT, CHECK_WIDTH);
+            this.sound.Placement = new Rectangle(40, screenRect.Height / 2 - BACK_BUTTON_HEIGHT, CHECK_HEIGHT, CHECK_WIDTH);
             this.sound.Value = this.settings.SoundOn;
             this.sound.Reset();
             this.vibro = vibro;
-            this.vibro.JoystickPlacement = new Rectangle(screenRect.Width/2 - BACK_BUTTON_HEIGHT, screenRect.Height / 2 - BACK_BUTTON_HEIGHT, CHECK_HEIGHT, CHECK_WIDTH);
+            this.vibro.Placement = new Rectangle(screenRect.Width/2 - BACK_BUTTON_HEIGHT, screenRect.Height / 2 - BACK_BUTTON_HEIGHT, CHECK_HEIGHT, CHECK_WIDTH);
             this.vibro.Value = this.settings.VibroOn;
             this.vibro.Reset();
             this.reset = reset;
-            this.reset.JoystickPlacement = new Rectangle(screenRect.Width - BACK_BUTTON_WIDTH - 40, screenRect.Height / 2 - BACK_BUTTON_HEIGHT, CHECK_HEIGHT, CHECK_WIDTH);
+            this.reset.Placement = new Rectangle(screenRect.Width - BACK_BUTTON_WIDTH - 40, screenRect.Height / 2 - BACK_BUTTON_HEIGHT, CHECK_HEIGHT, CHECK_WIDTH);
             this.reset.Value = false;
             this.reset.Reset();
 
             this.labels = new List<Control>();
             Label l;
             this.labels.Add(l = new Label(font, fontSize, "Sound"));
-            l.JoystickPlacement = new Rectangle(60, screenRect.Height / 2 + BACK_BUTTON_HEIGHT + 20, CHECK_HEIGHT, CHECK_WIDTH);
+            l.Placement = new Rectangle(60, screenRect.Height / 2 + BACK_BUTTON_HEIGHT + 20, CHECK_HEIGHT, CHECK_WIDTH);
             this.labels.Add(l = new Label(font, fontSize, "Vibration"));
-            l.JoystickPlacement = new Rectangle(screenRect.Width / 2 - BACK_BUTTON_HEIGHT, screenRect.Height / 2 + BACK_BUTTON_HEIGHT + 20, CHECK_HEIGHT, CHECK_WIDTH);
+            l.Placement = new Rectangle(screenRect.Width / 2 - BACK_BUTTON_HEIGHT, screenRect.Height / 2 + BACK_BUTTON_HEIGHT + 20, CHECK_HEIGHT, CHECK_WIDTH);
             this.labels.Add(l = new Label(font, fontSize, "Reset game\n      data"));
-            l.JoystickPlacement = new Rectangle(screenRect.Width - BACK_BUTTON_WIDTH - 55, screenRect.Height / 2 + BACK_BUTTON_HEIGHT + 20, CHECK_HEIGHT, CHECK_WIDTH);
+            l.Placement = new Rectangle(screenRect.Width - BACK_BUTTON_WIDTH - 55, screenRect.Height / 2 + BACK_BUTTON_HEIGHT + 20, CHECK_HEIGHT, CHECK_WIDTH);
             this.resetInfo = new Label(captionFont, captionFontSize, @"* When you get back, all game data will be droped!");
             this.resetInfo.Position(new Point(screenRect.Width/2, screenRect.Height - fontSize/2 - 15), PositionType.Centr);
         }
@@ -113,9 +113,9 @@ namespace Lode_Runner
                 this.gestures.Add(gs);
             }
             this.back.Update(gameTime, ref this.gestures);
-            if (this.back.JoystickState == 1 || GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
+            if (this.back.State == 1 || GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
             {
-                if (this.reset.JoystickState == 1)
+                if (this.reset.State == 1)
                 {
                     this.settings.HighScore = 0;
                     this.settings.LevelsUnlocked = 0;
@@ -129,21 +129,21 @@ namespace Lode_Runner
                 c.Update(gameTime, ref this.gestures);
             }
             this.vibro.Update(gameTime, ref this.gestures);
-            if (this.vibro.JoystickState == 1 && this.settings.VibroOn == false)
+            if (this.vibro.State == 1 && this.settings.VibroOn == false)
             {
                 this.settings.VibroOn = true;
                 Microsoft.Devices.VibrateController.Default.Start(TimeSpan.FromMilliseconds(VIBRO_ON_TIME));
             }
-            if (this.vibro.JoystickState == 0 && this.settings.VibroOn == true)
+            if (this.vibro.State == 0 && this.settings.VibroOn == true)
                 this.settings.VibroOn = false;
 
             this.sound.Update(gameTime, ref this.gestures);
-            if (this.sound.JoystickState == 1 && this.settings.SoundOn == false)
+            if (this.sound.State == 1 && this.settings.SoundOn == false)
             {
                 this.settings.SoundOn = true;
                 this.sounds.Play("Exit");
             }
-            if (this.sound.JoystickState == 0 && this.settings.SoundOn == true)
+            if (this.sound.State == 0 && this.settings.SoundOn == true)
             {
                 this.settings.SoundOn = false;
                 this.sounds.Reset();
@@ -164,7 +164,7 @@ namespace Lode_Runner
             {
                 c.Draw(spriteBatch, screenRect, 255);
             }
-            if (reset.JoystickState == 1)
+            if (reset.State == 1)
             {
                 this.resetInfo.Draw(spriteBatch, screenRect, 255);
             }

@@ -56,16 +56,16 @@ namespace Lode_Runner
             
             int unit = screenRect.Height /  buttons.Count;
 
-            buttons["ContinueGame"].JoystickPlacement = new Rectangle(screenRect.Center.X - BUTTON_WIDTH / 2,
+            buttons["ContinueGame"].Placement = new Rectangle(screenRect.Center.X - BUTTON_WIDTH / 2,
                                                         unit / 2 - (BUTTON_HEIGHT / 2), BUTTON_WIDTH, BUTTON_HEIGHT); 
-            buttons["RestartLevel"].JoystickPlacement = new Rectangle(screenRect.Center.X - BUTTON_WIDTH / 2,
+            buttons["RestartLevel"].Placement = new Rectangle(screenRect.Center.X - BUTTON_WIDTH / 2,
                                                         unit + unit / 2 - (BUTTON_HEIGHT / 2), BUTTON_WIDTH, BUTTON_HEIGHT);
-            buttons["MainMenu"].JoystickPlacement = new Rectangle(screenRect.Center.X - BUTTON_WIDTH / 2,
+            buttons["MainMenu"].Placement = new Rectangle(screenRect.Center.X - BUTTON_WIDTH / 2,
                                                         unit * 2 + (unit / 2) - (BUTTON_HEIGHT / 2), BUTTON_WIDTH, BUTTON_HEIGHT);
-            ch_sound.JoystickPlacement = new Rectangle(40, screenRect.Height - CHECK_HEIGHT - 40, CHECK_WIDTH, CHECK_HEIGHT);
+            ch_sound.Placement = new Rectangle(40, screenRect.Height - CHECK_HEIGHT - 40, CHECK_WIDTH, CHECK_HEIGHT);
             ch_sound.Value = settings.SoundOn;
             ch_sound.Reset();
-            ch_vibro.JoystickPlacement = new Rectangle(40, screenRect.Height - 2 * CHECK_HEIGHT - 40, CHECK_WIDTH, CHECK_HEIGHT);
+            ch_vibro.Placement = new Rectangle(40, screenRect.Height - 2 * CHECK_HEIGHT - 40, CHECK_WIDTH, CHECK_HEIGHT);
             ch_vibro.Value = settings.VibroOn;
             ch_vibro.Reset();
         }
@@ -103,44 +103,44 @@ namespace Lode_Runner
             foreach (KeyValuePair<string,Control> pair in buttons)
             {
                 pair.Value.Update(gameTime, ref gestures);
-                if (pair.Value.JoystickState == 1 && pair.Key == "RestartLevel")
+                if (pair.Value.State == 1 && pair.Key == "RestartLevel")
                 {
                     this.screenManager.SendData("Restart");
                     screenManager.SetCurrentScreen(gameScreenName);              
                     return;
                 }
 
-                if (pair.Value.JoystickState == 1 && pair.Key == "ContinueGame")
+                if (pair.Value.State == 1 && pair.Key == "ContinueGame")
                 {
                     screenManager.SetCurrentScreen(gameScreenName);
                 }
-                if (pair.Value.JoystickState == 1 && pair.Key == "Save")
+                if (pair.Value.State == 1 && pair.Key == "Save")
                 {
                     this.screenManager.SendData("Save", gs, 1);
                     screenManager.SetCurrentScreen(saveScreenName);
                 }
 
-                if (pair.Value.JoystickState == 1 && pair.Key == "MainMenu")
+                if (pair.Value.State == 1 && pair.Key == "MainMenu")
                 {
                     screenManager.SetCurrentScreen(mainMenuScreenName);
                 }
             }
             ch_vibro.Update(gameTime, ref gestures);
-            if (ch_vibro.JoystickState == 1 && settings.VibroOn == false)
+            if (ch_vibro.State == 1 && settings.VibroOn == false)
             {
                 settings.VibroOn = true;
                 VibrateController.Default.Start(TimeSpan.FromMilliseconds(VIBRO_ON_TIME));
             }
-            if (ch_vibro.JoystickState == 0 && settings.VibroOn == true)
+            if (ch_vibro.State == 0 && settings.VibroOn == true)
             {
                 settings.VibroOn = false;
             }
             ch_sound.Update(gameTime, ref gestures);
-            if (ch_sound.JoystickState == 1 && settings.SoundOn == false)
+            if (ch_sound.State == 1 && settings.SoundOn == false)
             {
                 settings.SoundOn = true;
             }
-            if (ch_sound.JoystickState == 0 && settings.SoundOn == true)
+            if (ch_sound.State == 0 && settings.SoundOn == true)
             {
                 settings.SoundOn = false;
                 sounds.Reset();

@@ -57,7 +57,7 @@ namespace LodeRunner.Tests
             {
                 GameScreen screen = TestGame.Start(game, Floor);
                 Joystick joystick = TestGame.Get<Joystick>(screen, "joystick");
-                Vector2 right = new Vector2(joystick.JoystickPlacement.Right - 10, joystick.JoystickPlacement.Center.Y);
+                Vector2 right = new Vector2(joystick.Placement.Right - 10, joystick.Placement.Center.Y);
 
                 MouseTouchPanel.AddTouch(TouchLocationState.Pressed, right);
                 for (int i = 0; i < 12; i++)

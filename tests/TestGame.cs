@@ -99,7 +99,7 @@ namespace LodeRunner.Tests
 
         public static void Tap(Game1 game, Control control)
         {
-            Tap(game, control.JoystickPlacement.Center);
+            Tap(game, control.Placement.Center);
         }
 
         // Opens the game screen on the given levels, as the level-select screen opens it.
