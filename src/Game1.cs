@@ -193,7 +193,7 @@ namespace Lode_Runner
             stopMenuControls.Add("RestartLevel", button);
 
             // Экран меню паузы.
-            StopMenuScreen stopMenuScreen = new StopMenuScreen(screenManager, "MainMenuScreen", "GameScreen", "SaveScreen", "ExitСonfirmationScreen", 
+            StopMenuScreen stopMenuScreen = new StopMenuScreen(screenManager, "MainMenuScreen", "GameScreen", "SaveScreen", "ExitConfirmationScreen", 
                                                         ScreenRect, stopMenuControls, Sounds, new CheckBox(Textures, "Settings", "SoundOn", "Settings", "SoundOff", settings),
                                                         new CheckBox(Textures, "Settings", "VibroOn", "Settings", "VibroOff", settings), settings);
             
@@ -205,7 +205,7 @@ namespace Lode_Runner
             exitControl.Add("No", button);
             
             // Экран подтверждения выхода.
-            ExitСonfirmationScreen exitСonfirmationScreen = new ExitСonfirmationScreen(screenManager, exitControl, 
+            ExitConfirmationScreen exitConfirmationScreen = new ExitConfirmationScreen(screenManager, exitControl, 
                                                                     new Label(MenuFont, 30, "Do you really want to exit?"), ScreenRect);
 
             // Кнопки экрана главного меню.
@@ -223,7 +223,7 @@ namespace Lode_Runner
 
             // Главное меню.
             MainMenuScreen mainMenuScreen = new MainMenuScreen(settings, screenManager, "LevelSelectScreen", "LoadScreen", "HelpScreen",
-                                             "SettingsScreen", "ExitСonfirmationScreen", "AboutScreen", ScreenRect, mainMenuScreenButton, 
+                                             "SettingsScreen", "ExitConfirmationScreen", "AboutScreen", ScreenRect, mainMenuScreenButton, 
                                              new Label(MenuFont, 30, "Best score: " + String.Format("{0:00000000}", settings.HighScore)), Sounds, Textures, gameScreen);
 
             // Элементы управления экрана выбора уровня.
@@ -275,7 +275,7 @@ namespace Lode_Runner
 
             screens.Add("GameScreen", gameScreen);
             screens.Add("StopMenuScreen", stopMenuScreen);
-            screens.Add("ExitСonfirmationScreen", exitСonfirmationScreen);
+            screens.Add("ExitConfirmationScreen", exitConfirmationScreen);
             screens.Add("MainMenuScreen", mainMenuScreen);
             screens.Add("LevelSelectScreen", selectLevelScreen);
             screens.Add("AboutScreen", aboutScreen);

@@ -19,21 +19,21 @@ namespace Lode_Runner
         private Dictionary<string, Control> buttons;
         // Экран, который открывает каждая кнопка
         private Dictionary<string, string> screenNames;
-        private string exitСonfirmationScreenName;
+        private string exitConfirmationScreenName;
         private Label bestScore;
         private Audio sounds;
         private Rectangle screenRect;
         private List<GestureSample> gestures;
 
         public MainMenuScreen(Settings settings, ScreenManager screenManager, string levelSelectScreenName, string loadScreenName,
-                              string helpScreenName, string settingsScreenName, string exitСonfirmationScreenName, string aboutScreenName,
+                              string helpScreenName, string settingsScreenName, string exitConfirmationScreenName, string aboutScreenName,
                               Rectangle screenRect, Dictionary<string, Control> buttons, Label bestScore, Audio sounds,
                               AnimatedTextures textures, GameScreen gameScreen)
         {
             this.settings = settings;
             this.screenManager = screenManager;
             this.buttons = buttons;
-            this.exitСonfirmationScreenName = exitСonfirmationScreenName;
+            this.exitConfirmationScreenName = exitConfirmationScreenName;
             this.bestScore = bestScore;
             this.sounds = sounds;
             this.screenRect = screenRect;
@@ -43,7 +43,7 @@ namespace Lode_Runner
             screenNames.Add("Settings", settingsScreenName);
             screenNames.Add("Help", helpScreenName);
             screenNames.Add("About", aboutScreenName);
-            screenNames.Add("Exit", exitСonfirmationScreenName);
+            screenNames.Add("Exit", exitConfirmationScreenName);
 
             bestScore.Position(new Point(screenRect.Center.X, TOP_BORDER / 2), PositionType.Centr);
 
@@ -74,7 +74,7 @@ namespace Lode_Runner
         {
             if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
             {
-                screenManager.SetCurrentScreen(exitСonfirmationScreenName);
+                screenManager.SetCurrentScreen(exitConfirmationScreenName);
                 return;
             }
             gestures.Clear();

@@ -27,7 +27,7 @@ namespace Lode_Runner
         private Audio sounds;
         private string mainMenuScreenName;
         private string gameScreenName;
-        private string exitСonfirmationScreen;
+        private string exitConfirmationScreenName;
         private string saveScreenName;
         private Dictionary<string,Control> buttons;
         private CheckBox ch_sound;
@@ -36,14 +36,14 @@ namespace Lode_Runner
         private GameScreen gs;
         
 
-        public StopMenuScreen(ScreenManager screenManager, string mainMenuScreenName, string gameScreenName, string saveScreenName, string exitСonfirmationScreen,
+        public StopMenuScreen(ScreenManager screenManager, string mainMenuScreenName, string gameScreenName, string saveScreenName, string exitConfirmationScreenName,
                                Rectangle screenRect, Dictionary<string,Control> buttons, Audio sounds, 
                                CheckBox ch_sound, CheckBox ch_vibro,Settings settings)
         {
             this.settings = settings;
             this.ch_vibro = ch_vibro;
             this.ch_sound = ch_sound;
-            this.exitСonfirmationScreen = exitСonfirmationScreen;
+            this.exitConfirmationScreenName = exitConfirmationScreenName;
             this.saveScreenName = saveScreenName;
             this.screenManager = screenManager;
             this.mainMenuScreenName = mainMenuScreenName;

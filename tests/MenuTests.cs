@@ -39,7 +39,7 @@ namespace LodeRunner.Tests
                 }
 
                 TestGame.Tap(game, Buttons(menu)["Exit"]);
-                Assert.IsType<ExitСonfirmationScreen>(TestGame.Screens(game).CurrentScreen);
+                Assert.IsType<ExitConfirmationScreen>(TestGame.Screens(game).CurrentScreen);
                 TestGame.Tap(game, Buttons(TestGame.Screens(game).CurrentScreen)["No"]);
                 Assert.Same(menu, TestGame.Screens(game).CurrentScreen);
                 Assert.False(TestGame.Screens(game).ExitGame);

@@ -10,7 +10,7 @@ using Microsoft.Xna.Framework.Media;
 
 namespace Lode_Runner
 {
-    public class ExitСonfirmationScreen:IScreen
+    public class ExitConfirmationScreen:IScreen
     {
         private const int BUTTON_WIDTH = 288;
         private const int BUTTON_HEIGHT = 96;
@@ -23,7 +23,7 @@ namespace Lode_Runner
         private Label message;
         private Rectangle screenRect;
 
-        public ExitСonfirmationScreen(ScreenManager screenManager, Dictionary<string,Control> buttons, Label message,
+        public ExitConfirmationScreen(ScreenManager screenManager, Dictionary<string,Control> buttons, Label message,
                                         Rectangle screenRect)
         {
             this.screenManager = screenManager;
