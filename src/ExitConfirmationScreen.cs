@@ -15,7 +15,7 @@ namespace Lode_Runner
         private const int BUTTON_WIDTH = 288;
         private const int BUTTON_HEIGHT = 96;
         private const int SPACE_BETWEEN_BUTTONS = 100;
-        private const int SPACE_BETWEEN_BUTTONS_AND_LABNEL = 100;
+        private const int SPACE_BETWEEN_BUTTONS_AND_LABEL = 100;
 
         private ScreenManager screenManager;
         private List<GestureSample> gestures;
@@ -34,8 +34,8 @@ namespace Lode_Runner
 
             message.Position(new Point(screenRect.Center.X, screenRect.Center.Y - 50), PositionType.Centr);
 
-            buttons["No"].Placement = new Rectangle(screenRect.Center.X - SPACE_BETWEEN_BUTTONS/2 - BUTTON_WIDTH, message.LabelRect.Bottom + SPACE_BETWEEN_BUTTONS_AND_LABNEL, BUTTON_WIDTH, BUTTON_HEIGHT);
-            buttons["Yes"].Placement = new Rectangle(screenRect.Center.X + SPACE_BETWEEN_BUTTONS / 2, message.LabelRect.Bottom + SPACE_BETWEEN_BUTTONS_AND_LABNEL, BUTTON_WIDTH, BUTTON_HEIGHT);
+            buttons["No"].Placement = new Rectangle(screenRect.Center.X - SPACE_BETWEEN_BUTTONS/2 - BUTTON_WIDTH, message.LabelRect.Bottom + SPACE_BETWEEN_BUTTONS_AND_LABEL, BUTTON_WIDTH, BUTTON_HEIGHT);
+            buttons["Yes"].Placement = new Rectangle(screenRect.Center.X + SPACE_BETWEEN_BUTTONS / 2, message.LabelRect.Bottom + SPACE_BETWEEN_BUTTONS_AND_LABEL, BUTTON_WIDTH, BUTTON_HEIGHT);
             
         }
 

@@ -396,7 +396,7 @@ namespace Lode_Runner
         }
 
         // Метод включения всех звуков, которые были включены до постановки на паузу.
-        public void ReleseAll()
+        public void ResumeAll()
         {
             for (int i = 0; i < Sounds.Length; i++)
             {

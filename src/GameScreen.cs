@@ -109,7 +109,7 @@ namespace Lode_Runner
             TouchPanel.EnabledGestures = joystick.Gestures();
             if (data == null || data.Length == 0)
             {
-                sounds.ReleseAll();
+                sounds.ResumeAll();
                 return;
             }
             sounds.Reset();

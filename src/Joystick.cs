@@ -128,7 +128,7 @@ namespace Lode_Runner
         }
 
         // Пересечение курсора с контуром джойстика
-        private Point CyrcleIntersect(int rad, Vector2 delta, ref int angl)
+        private Point CircleIntersect(int rad, Vector2 delta, ref int angl)
         {
             if (Math.Abs(delta.X) < eps)
             {
@@ -229,7 +229,7 @@ namespace Lode_Runner
                     {
                         delta.X = touches[i].Position.X - Placement.Center.X;
                         delta.Y = touches[i].Position.Y - Placement.Center.Y;
-                        stick_offset = CyrcleIntersect(ControlSize / 2, delta, ref tmp_ang);
+                        stick_offset = CircleIntersect(ControlSize / 2, delta, ref tmp_ang);
                         joystickState = GetJoystickState(tmp_ang);
                     }
 
