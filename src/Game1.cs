@@ -117,8 +117,8 @@ namespace Lode_Runner
             // Анимация джойстика.
             texture = Content.Load<Texture2D>("joystick");
             AnimationParameter = new Dictionary<string, Animation>();
-            AnimationParameter.Add("JoystickBack", new Animation(0, 0, BUTTON_TIME_INTERVAL, BUTTON_TIME_INTERVAL, int.MaxValue, true));
-            AnimationParameter.Add("JoystickFront", new Animation(1, 1, BUTTON_TIME_INTERVAL, BUTTON_TIME_INTERVAL, int.MaxValue, true));
+            AnimationParameter.Add("JoystickBack", new Animation(0, 0, 200, 200, int.MaxValue, true));
+            AnimationParameter.Add("JoystickFront", new Animation(1, 1, 200, 200, int.MaxValue, true));
             animatedTexture = new AnimatedTexture(ref AnimationParameter, ref texture, 2);
             textures.Add("Joystick", animatedTexture);
             // Анимация кнопки меню.
@@ -189,7 +189,7 @@ namespace Lode_Runner
             stopMenuControls.Add("ContinueGame", button);
             button = new Button("Button", "ButtonFree", "ButtonPressed", "ButtonPressed", Textures, ScreenRect, MenuFont, "Main menu", BUTTON_TIME_INTERVAL, settings);
             stopMenuControls.Add("MainMenu", button);
-            button = new Button("Button", "ButtonFree", "ButtonPressed", "ButtonPressed", Textures, ScreenRect, MenuFont, "Restart level", 200, settings);
+            button = new Button("Button", "ButtonFree", "ButtonPressed", "ButtonPressed", Textures, ScreenRect, MenuFont, "Restart level", BUTTON_TIME_INTERVAL, settings);
             stopMenuControls.Add("RestartLevel", button);
 
             // Экран меню паузы.
