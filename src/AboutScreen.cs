@@ -85,8 +85,7 @@ namespace Lode_Runner
             this.gestures.Clear();
             while (TouchPanel.IsGestureAvailable)
             {
-                GestureSample gs = TouchPanel.ReadGesture();
-                this.gestures.Add(gs);
+                this.gestures.Add(TouchPanel.ReadGesture());
             }
             this.label.Update(gameTime);
             this.about.Update(gameTime);

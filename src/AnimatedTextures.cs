@@ -114,7 +114,7 @@ namespace Lode_Runner
 
         public void Draw(SpriteBatch spriteBatch, Rectangle rect, string textureName, string animationName, int frameIndex, int alpha)
         {
-            Microsoft.Xna.Framework.Color color = new Microsoft.Xna.Framework.Color(alpha, alpha, alpha, alpha);
+            Color color = new Color(alpha, alpha, alpha, alpha);
             spriteBatch.Draw
             (
                 animatedTextures[textureName].Texture,

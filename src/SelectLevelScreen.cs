@@ -78,14 +78,14 @@ namespace Lode_Runner
             this.font = font;
             Buttons = new List<Button>(settings.LevelsCount);
             int colCount = screenRect.Width / (BUTTON_WIDTH + SPACE_BETWEEN_BUTTONS);
-            int deltaX = screenRect.Width / (screenRect.Width / (BUTTON_WIDTH + SPACE_BETWEEN_BUTTONS));
+            int deltaX = screenRect.Width / colCount;
             int deltaY = (BUTTON_HEIGHT + SPACE_BETWEEN_BUTTONS);
             Button button = null;
             Rectangle placement = new Rectangle();
             for (int i = 0; i < settings.LevelsCount; i++)
             {
                 placement = new Rectangle(deltaX * (i % colCount), deltaY * (i / colCount) + TOP_BORDER, BUTTON_WIDTH, BUTTON_HEIGHT);
-                button = new Button(btnTextures, textureNameBtnFree, textureNameBtnPressed, textureDisableBtn, textures, placement, font, (i).ToString(), btnTimeInterval, settings);
+                button = new Button(btnTextures, textureNameBtnFree, textureNameBtnPressed, textureDisableBtn, textures, placement, font, i.ToString(), btnTimeInterval, settings);
                 if (i > settings.LevelsUnlocked)
                 {
                     button.Enabled = 0;

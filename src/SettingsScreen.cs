@@ -109,8 +109,7 @@ namespace Lode_Runner
             this.gestures.Clear();
             while (TouchPanel.IsGestureAvailable)
             {
-                GestureSample gs = TouchPanel.ReadGesture();
-                this.gestures.Add(gs);
+                this.gestures.Add(TouchPanel.ReadGesture());
             }
             this.back.Update(gameTime, ref this.gestures);
             if (this.back.State == 1 || GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)

@@ -75,7 +75,7 @@ namespace Lode_Runner
         {
             if (data != null)
             {
-                gs = (GameScreen)(data.FirstOrDefault());
+                gs = (GameScreen)data.FirstOrDefault();
             }
             TouchPanel.EnabledGestures = GestureType.None;
             foreach (KeyValuePair<string, Control> pair in buttons)
